@@ -173,6 +173,7 @@ public class GameLoop : MonoBehaviour
 				Sperm spermScriptCreated = spermPrefabCreated.GetComponent<Sperm> ();
 			
 				spermScriptCreated.eggScript = eggScript;
+				spermScriptCreated.egg = egg;
 				spermScriptCreated.gameLoopScript = this;
 			
 			

@@ -33,7 +33,7 @@ public class Sperm : MonoBehaviour
 		healtBar.valueMax = healt;
 		healtBar.valueCurrent = healt;
 		moveStop = true;
-		// Start needs egg to be assigned; GameLoop only sets eggScript on spawned cells.
+		// Start needs egg to be assigned; GameLoop sets it beside eggScript on spawned cells.
 		transform.LookAt (egg.transform);
 	}
 	public bool paused;
@@ -136,9 +136,8 @@ public class Sperm : MonoBehaviour
 				Destroy (hitPrefabCreated);
 			}
 			gameLoopScript.spermCount--;
-			// Pool count N needs N + 1 kills to go below zero, so the win window opens one kill
-			// after the pool is used up.
-			if (gameLoopScript.spermCount < 0) {
+			// The kill that uses up the pool count opens the win window.
+			if (gameLoopScript.spermCount <= 0) {
 				foreach (GameObject item in gameLoopScript.allGameObject) {
 					item.SendMessage ("OnPauseGame", SendMessageOptions.DontRequireReceiver);
 				}
