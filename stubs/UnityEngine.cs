@@ -412,7 +412,8 @@ namespace UnityEngine
 					}
 				}
 			}
-			var bodies = objects.Where (o => o.activeInHierarchy && o.GetComponent<SphereCollider> ()).ToList ();
+			// An object takes part in contacts only once its Start has run, as in Unity's physics step.
+			var bodies = objects.Where (o => o.started && o.activeInHierarchy && o.GetComponent<SphereCollider> ()).ToList ();
 			var touching = new HashSet<(GameObject, GameObject)> ();
 			for (int i = 0; i < bodies.Count; i++) {
 				for (int j = i + 1; j < bodies.Count; j++) {
