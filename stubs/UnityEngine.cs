@@ -413,13 +413,12 @@ namespace UnityEngine
 				}
 			}
 			// An object takes part in contacts only once its Start has run, as in Unity's physics step.
-			var bodies = objects.Where (o => o.started && o.activeInHierarchy && o.GetComponent<SphereCollider> ()).ToList ();
+			var bodies = objects.Where (o => o.started && o.activeInHierarchy).Select (o => o.GetComponent<SphereCollider> ()).Where (c => c).ToList ();
 			var touching = new HashSet<(GameObject, GameObject)> ();
 			for (int i = 0; i < bodies.Count; i++) {
 				for (int j = i + 1; j < bodies.Count; j++) {
-					if ((bodies[i].transform.position - bodies[j].transform.position).magnitude
-						<= bodies[i].GetComponent<SphereCollider> ().radius + bodies[j].GetComponent<SphereCollider> ().radius) {
-						touching.Add ((bodies[i], bodies[j]));
+					if ((bodies[i].transform.position - bodies[j].transform.position).magnitude <= bodies[i].radius + bodies[j].radius) {
+						touching.Add ((bodies[i].gameObject, bodies[j].gameObject));
 					}
 				}
 			}
