@@ -63,6 +63,7 @@ public class GameLoop : MonoBehaviour
 	public int spermCount;
 	byte divisionNumber=8;
 	float gameTime;
+	float startTime;
 	/// <summary>
 	/// Appends len identical entries, so a len of 0 adds nothing.
 	/// </summary>
@@ -82,6 +83,7 @@ public class GameLoop : MonoBehaviour
 		// Divisions 0 and 8 share the same pool; any other value matches no case, leaves the pool
 		// empty and nothing spawns.
 		divisionNumber=(byte)PlayerPrefs.GetInt("division");
+		startTime=Time.time;
 		switch (divisionNumber) {
 		case 0:
 			spermAdd(new  spermDivisionStruct(){len=5,h='g',t='g'});
@@ -232,8 +234,8 @@ public class GameLoop : MonoBehaviour
 				break;
 			case "exit":
 				if(divisionNumber==8){
-					// Time.time counts since startup, so the stored value is seconds since launch.
-					PlayerPrefs.SetFloat("survivorTime", Time.time);
+					// Seconds since this level started.
+					PlayerPrefs.SetFloat("survivorTime", Time.time-startTime);
 				}
 				Application.LoadLevel ("mainMenu");
 				break;

@@ -355,12 +355,14 @@ public class GameTests
 		Assert.False (loop.paused || loop.pillScript.paused || cell.paused || loop.menuWindow.activeSelf);
 		Host.Touch ("menu");
 		Host.Touch ("reset");
+		float start = Time.time;
 		Assert.False (loop);
 		Assert.Equal (8, PlayerPrefs.GetInt ("division"));
+		Host.Wait (1);
 		Host.Touch ("menu");
 		Host.Touch ("exit");
 		Assert.Equal ("mainMenu", Application.loadedLevelName);
-		Assert.InRange (Time.time - PlayerPrefs.GetFloat ("survivorTime"), 0, 0.1f);
+		Assert.InRange (Time.time - start - PlayerPrefs.GetFloat ("survivorTime"), 0, 0.1f);
 	}
 
 	[Fact]
