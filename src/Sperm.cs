@@ -53,8 +53,8 @@ public class Sperm : MonoBehaviour
 				touchSwordTime = Time.time;
 				touchSword = false;
 			}
-			// Egg damage equals power per hit, every 2 seconds while touchEgg is set; touchEgg is
-			// never cleared.
+			// Egg damage equals power per hit, every 2 seconds while touchEgg is set; leaving the egg
+			// clears it.
 			if (touchEgg && Time.time - touchEggTime > 2f) {
 			
 				touchEggTime = Time.time;
@@ -90,11 +90,12 @@ public class Sperm : MonoBehaviour
 		
 		if (coll.gameObject.tag == "egg") {
 			moveStop = true;
+			touchEgg = false;
 			if (hitPrefabCreated) {
 				hitPrefabCreated.SetActive (false);
 			}
 		} else if (coll.gameObject.name == "pill") {
-			// After leaving the fighter a cell moves again only if it has not reached the egg.
+			// After leaving the fighter a cell moves again only if it is not touching the egg.
 			if (!touchEgg) {
 				moveStop = true;
 			}

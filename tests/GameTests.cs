@@ -234,7 +234,16 @@ public class GameTests
 		}
 		Assert.False (loop);
 		Assert.Equal ("scene_01", Application.loadedLevelName);
-		Assert.Equal (20, Host.Find<Egg> ().healt);
+		egg = Host.Find<Egg> ();
+		Assert.Equal (20, egg.healt);
+		// A cell pushed off the egg takes no more of its health.
+		var cell = NextCell ();
+		cell.transform.position = new Vector3 (0, 0, 2);
+		Host.Wait (0.1f);
+		Assert.Equal (19, egg.healt);
+		cell.transform.position = new Vector3 (0, 0, 10);
+		Host.Wait (2.5f);
+		Assert.Equal (19, egg.healt);
 	}
 
 	[Fact]
