@@ -249,7 +249,7 @@ public class GameLoop : MonoBehaviour
 		}
 		// Touches on the fighter, egg, sword or menu buttons, during a pinch or while paused, do
 		// not move the fighter.
-		if (pinch || paused || e.Selection.name == "pillAttackCollider"
+		if (pinch || paused || !e.Selection || e.Selection.name == "pillAttackCollider"
 			|| e.Selection.tag == "pill" || e.Selection.tag == "egg"	
 			|| e.Selection.tag == "sword" || e.Selection.name == "menu"
 			|| e.Selection.name == "resume" || e.Selection.name == "exit") {
