@@ -70,13 +70,13 @@ public class Sperm : MonoBehaviour
 		if (coll.gameObject.tag == "egg") {
 			moveStop = false;
 			touchEgg = true;
-			Vector3 effectAngle = new Vector3 (transform.position.x, transform.position.y + 1, transform.position.z);
+			Vector3 effectPosition = new Vector3 (transform.position.x, transform.position.y + 1, transform.position.z);
 			Quaternion angle = Quaternion.Euler (transform.eulerAngles.x, transform.eulerAngles.y + 180, transform.eulerAngles.z);
 			// Reuses one hit effect per cell; OnCollisionExit only hides it.
 			if (!hitPrefabCreated) {
-				hitPrefabCreated = (GameObject)Instantiate (hitPrefab, effectAngle, angle);
+				hitPrefabCreated = (GameObject)Instantiate (hitPrefab, effectPosition, angle);
 			} else {
-				hitPrefabCreated.transform.position = effectAngle;
+				hitPrefabCreated.transform.position = effectPosition;
 				hitPrefabCreated.transform.rotation = angle;
 				hitPrefabCreated.SetActive (true);
 			}
