@@ -50,10 +50,10 @@ public class GameLoop : MonoBehaviour
 	/// Strength per colour code, 1 to 4; must hold the same keys as spermColor.
 	/// </summary>
 	Dictionary<char,byte> spermPower = new Dictionary<char, byte>() {
-		{'g',(byte)1},
-		{'y',(byte)2},
-		{'s',(byte)3},
-		{'k',(byte)4}
+		{'g',1},
+		{'y',2},
+		{'s',3},
+		{'k',4}
 	};
 	
 	/// <summary>
@@ -243,7 +243,7 @@ public class GameLoop : MonoBehaviour
 				// Volume takes the old state before it is flipped, so the first tap mutes
 				// (soundState starts at 0).
 				audioSourceMain.volume = soundState;
-				soundState = soundState == (byte)0 ? (byte)1 : (byte)0;
+				soundState = soundState == 0 ? (byte)1 : (byte)0;
 				break;
 			}
 		}

@@ -81,7 +81,7 @@ public class mainMenu : MonoBehaviour
 				break;
 			case "musicCheckbox":
 				audioSourceMain.volume = soundState;
-				soundState = soundState == (byte)0 ? (byte)1 : (byte)0;
+				soundState = soundState == 0 ? (byte)1 : (byte)0;
 				break;
 			case "backMenu":
 				menuAltWindow.SetActive (true);
