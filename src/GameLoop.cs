@@ -294,14 +294,13 @@ public class GameLoop : MonoBehaviour
 	void OnPinch (PinchGesture gesture)
 	{
 		var phase = gesture.Phase;
-		var deg=gesture.Delta;
 		if (phase == ContinuousGesturePhase.Started) {
 			pinch = true;
 		}
 		if (phase == ContinuousGesturePhase.Updated) {
 			// Each update changes the field of view by one degree; the checks stop changes outside
 			// about 10 to 61 degrees.
-			if (deg < 0) {
+			if (gesture.Delta < 0) {
 				if (Camera.main.fieldOfView > 60) {
 					return;
 				}
