@@ -80,7 +80,7 @@ public class Pill : MonoBehaviour
 	/// </summary>
 	void attackChange ()
 	{
-		whichAttack = "attack" + attackRandArray [Random.Range (0, 10)];
+		whichAttack = "attack" + attackRandArray [Random.Range (0, attackRandArray.Length)];
 	}
 	/// <summary>
 	/// Touching a cell stops movement and starts an attack aimed at that cell; touching the egg
