@@ -260,7 +260,7 @@ public class GameLoop : MonoBehaviour
 		
 		// On a cell the fighter faces the cell's centre; otherwise it faces the touched point.
 		// Both move to the hit point on the y = 0 plane.
-		if (e.Selection && (e.Selection.tag == "sperm")) {
+		if (e.Selection.tag == "sperm") {
 			RaycastHit hitOne = e.Raycast.Hit3D;
 			pillScript.targetVector = new Vector3 (hitOne.point.x, 0, hitOne.point.z);
 			pillScript.moveStop = true;
